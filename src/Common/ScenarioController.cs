@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using ToolSystem.Gfx;
-using WebApiManager;
+using static Project.Common.WebApiManager;
 using UnityEngine.Networking;
 
 namespace Project.Common

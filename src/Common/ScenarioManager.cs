@@ -983,7 +983,7 @@ namespace Project.Common
         protected virtual void StatusPlayInit()
         {
 			// Entering Play hides the skip button and sets the mic icon to waiting.
-			m_scenarioCtrl.SkipButtonPreview(isShow : false);
+			m_scenarioCtrl.SkipButtonPreview(isPreview : false);
 			m_scenarioCtrl.ChangeMicStatus(ScenarioController.MicStatus.justawait);
         }
 
@@ -1062,13 +1062,13 @@ namespace Project.Common
         /// </summary>
         protected virtual void StatusSpeakInit()
         {
-            m_scenarioCtrl.SkipButtonPreview(isShow : true);
+            m_scenarioCtrl.SkipButtonPreview(isPreview : true);
 			m_scenarioCtrl.SetDefaultMicStatus();
 
             // In Try mode the sample-voice button stays hidden while speaking.
             if (PlayData.Instance.LPTMode == PlayData.LPT.Try)
             {
-                m_scenarioCtrl.SampleVoiceButtonPreview(isShow : false);
+                m_scenarioCtrl.SampleVoiceButtonPreview(isPreview : false);
             }
 
             // Julius starts here only in automatic mic mode. In push-to-talk mode it is started
@@ -2326,7 +2326,7 @@ namespace Project.Common
             m_textControl = m_mainObj.GetComponentInChildren<TextControl>(true);
             m_choiceControl = m_mainObj.GetComponentInChildren<ChoiceControl>(true);
             m_scenarioCtrl = m_mainObj.GetComponent<ScenarioController>();
-            m_scenarioCtrl.SkipButtonPreview(isShow : false);
+            m_scenarioCtrl.SkipButtonPreview(isPreview : false);
             m_scenarioCtrl.SpeekTextClear();
             // Lets a mic-mode toggle reapply the current tail-margin settings.
             m_scenarioCtrl.Callback_MicModeChange = calllback_MicModeChange;
@@ -2336,7 +2336,7 @@ namespace Project.Common
                     && PlayData.Instance.SelectedRolePlayType == PlayData.RolePlayType.OPPT)
             {
                 //会話評価のお題は一時停止メニューを開かせない
-                m_scenarioCtrl.MenuButtonPreview(isShow : false);
+                m_scenarioCtrl.MenuButtonPreview(isPreview : false);
             }
 
             LayoutUGUIRuntime lau = m_mainObj.GetComponent<LayoutUGUIRuntime>();
@@ -3141,7 +3141,7 @@ namespace Project.Common
                 m_failedCount++;
                 if (m_failedCount >= 3)
                 {
-                    m_scenarioCtrl.SkipButtonStateChange(isPreview : true);
+                    m_scenarioCtrl.SkipButtonStateChange(isPurple : true);
                 }
 
                 //音素

@@ -28,13 +28,10 @@ namespace Project.Common
 		)
 		{
 
-			// Delegate BeginInvoke runs CreateWave on a thread-pool thread. Exceptions surface
-			// only through EndInvoke, which is never called here.
-			new FileWriteDelegate(() =>
-				{
-					CreateWave(filepath, samples);
-				}
-			).BeginInvoke(callback, null);
+			// Task.Run runs CreateWave on a thread-pool thread. Exceptions stay in the task, which
+			// is never observed here.
+			var task = System.Threading.Tasks.Task.Run(() => CreateWave(filepath, samples));
+			if (callback != null) { task.ContinueWith(t => callback(t)); }
 		}
         
 

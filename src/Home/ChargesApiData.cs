@@ -2,7 +2,7 @@ using Project.Common;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Project.Common.WebApiManager;
+using static Project.Common.WebApiManager;
 using UnityEngine.Events;
 
 namespace Project.Home
@@ -35,7 +35,7 @@ namespace Project.Home
 			Error webApiManagerError = null;
 			isSuccess = false;
 
-			yield return Common.WebApiManager.WebApiManager.Instance.BillingList(
+			yield return Common.WebApiManager.Instance.BillingList(
 				 (BillingListResponse res, ApiConnection apiRet) =>
 				 {
 					 webApiManagerRespons = res;

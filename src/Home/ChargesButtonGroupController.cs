@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Project.Common;
-using Project.Common.WebApiManager;
+using static Project.Common.WebApiManager;
 
 using UnityEngine.UI;
 

@@ -80,7 +80,7 @@ namespace Project.Home
 		IEnumerator Purchase()
 		{
 			yield return null;
-			if (!Project.Common.WebApiManager.WebApiManager.Instance.IsNetworkReachable())
+			if (!Project.Common.WebApiManager.Instance.IsNetworkReachable())
 			{
 				Common.FadeManager.ReleaseConnectObject();
 				isPurchaseButtonStatus = false;

@@ -1,5 +1,5 @@
 using Project.Common;
-using Project.Common.WebApiManager;
+using static Project.Common.WebApiManager;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,7 +37,7 @@ namespace Project.Home
 
 			int isNo = PlayData.Instance.isStoreNo;
 
-			yield return Project.Common.WebApiManager.WebApiManager.Instance.HomeShop(isNo,
+			yield return Project.Common.WebApiManager.Instance.HomeShop(isNo,
 				(HomeShopResponse res, ApiConnection apiRet) =>
 				{
 					webApiManagerRespons = res;
@@ -146,7 +146,7 @@ namespace Project.Home
 			int isNo = PlayData.Instance.isStoreNo;
 			string shopNames = shopName;
 
-			yield return Project.Common.WebApiManager.WebApiManager.Instance.HomeShopName(isNo, shopNames,
+			yield return Project.Common.WebApiManager.Instance.HomeShopName(isNo, shopNames,
 				(HomeShopNameResponse res, ApiConnection apiRet) =>
 				{
 					webApiManagerRespons = res;
@@ -172,7 +172,7 @@ namespace Project.Home
 			isSuccess = false;
 
 
-			yield return Project.Common.WebApiManager.WebApiManager.Instance.HomeShopList(userId,
+			yield return Project.Common.WebApiManager.Instance.HomeShopList(userId,
 				(HomeShopListResponse res, ApiConnection apiRet) =>
 				{
 					webApiManagerRespons = res;
@@ -196,7 +196,7 @@ namespace Project.Home
 			Error webApiManagerError = null;
 			isSuccess = false;
 
-			yield return Project.Common.WebApiManager.WebApiManager.Instance.HomeViewMode(userId, storeNo,
+			yield return Project.Common.WebApiManager.Instance.HomeViewMode(userId, storeNo,
 				(HomeViewModeResponse res, ApiConnection apiRet) =>
 				{
 					webApiManagerRespons = res;

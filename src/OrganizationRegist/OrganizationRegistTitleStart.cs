@@ -9,7 +9,7 @@ using Random = UnityEngine.Random;
 using ToolSystem;
 using ToolSystem.Tool.Util;
 using UnityEngine.Purchasing;
-using Project.Common.PlayData.Entity;
+using static Project.Common.PlayData.Entity;
 using ToolSystem.Tool.Gfx.Loading;
 using ToolSystem.Gfx;
 using ZXing;

@@ -11,7 +11,7 @@ using Random = UnityEngine.Random;
 using ToolSystem;
 using ToolSystem.Tool.Util;
 using UnityEngine.Purchasing;
-using Project.Common.PlayData.Entity;
+using static Project.Common.PlayData.Entity;
 using ToolSystem.Tool.Gfx.Loading;
 using ToolSystem.Gfx;
 using ZXing;
@@ -381,9 +381,9 @@ namespace Project.OrganizationRegist
             yield break;
         }
 
-            // BeginInvoke on a delegate needs a runtime that supports it; the callback comes back
-            // through crearFlg, polled once per frame.
-            new UnityAction(() =>
+            // The decode runs on a thread-pool thread; the result comes back through crearFlg,
+            // polled once per frame.
+            System.Threading.Tasks.Task.Run(() =>
             {
                 try {
                     var readData = new BarcodeReader().Decode(pixel32s, w, h);
@@ -396,7 +396,7 @@ namespace Project.OrganizationRegist
                     crearFlg = true;
                     resultTxt = "";
                 }
-            }).BeginInvoke(null, null);
+            });
             //スレッドが開始するのを待つ　	そのままだと取得前にTEXTが返ってきてしまいエラーになる
             yield return new WaitForSeconds(0.1f);
             while(!crearFlg)

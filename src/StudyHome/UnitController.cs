@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Project.Common;
-using Project.Common.WebApiManager;
+using static Project.Common.WebApiManager;
 
 namespace Project.StudyHome
 {

@@ -8,7 +8,7 @@ using UnityEngine.Networking;
 using Project.Home;
 using Project.Common;
 using Project.StudyHome;
-using Project.Common.ScenarioData;
+using static Project.Common.ScenarioData;
 
 namespace Project.Training
 {

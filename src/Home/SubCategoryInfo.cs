@@ -1,0 +1,13 @@
+using System;
+using Project.Common;
+
+namespace Project.Home
+{
+    /// <summary>
+    /// ロールプレイのサブカテゴリー情報
+    /// </summary>
+    [Serializable]
+    public class SubCategoryInfo : MiddleItem
+    {
+    }
+}

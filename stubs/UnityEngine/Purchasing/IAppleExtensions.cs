@@ -1,0 +1,11 @@
+// Stands in for Unity IAP (UnityEngine.Purchasing), the store (billing) interface. The store
+// behind it answers UNPAID: see StandardPurchasingModule.
+namespace UnityEngine.Purchasing
+{
+    public interface IAppleExtensions : IStoreExtension
+    {
+        /// Owned purchases are delivered again through IStoreListener.ProcessPurchase, then the
+        /// callback gets true.
+        void RestoreTransactions(System.Action<bool> callback);
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for Unity IAP (UnityEngine.Purchasing), the store (billing) interface. The store
+// behind it answers UNPAID: see StandardPurchasingModule.
+namespace UnityEngine.Purchasing
+{
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+}

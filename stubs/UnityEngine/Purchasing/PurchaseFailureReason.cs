@@ -1,0 +1,16 @@
+// Stands in for Unity IAP (UnityEngine.Purchasing), the store (billing) interface. The store
+// behind it answers UNPAID: see StandardPurchasingModule.
+namespace UnityEngine.Purchasing
+{
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        ExistingPurchasePending,
+        ProductUnavailable,
+        SignatureInvalid,
+        UserCancelled,
+        PaymentDeclined,
+        DuplicateTransaction,
+        Unknown,
+    }
+}

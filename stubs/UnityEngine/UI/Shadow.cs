@@ -1,0 +1,16 @@
+// Stand-in for Unity's UnityEngine.UI.Shadow: the effect color and distance as plain state; no drawing.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Shadow : UIBehaviour
+    {
+        [SerializeField] private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
+        [SerializeField] private Vector2 m_EffectDistance = new Vector2(1f, -1f);
+        [SerializeField] private bool m_UseGraphicAlpha = true;
+
+        public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
+        public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
+        public bool useGraphicAlpha { get { return m_UseGraphicAlpha; } set { m_UseGraphicAlpha = value; } }
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for Unity's UnityEngine.UI.ToggleGroup: at most one of its toggles is on.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] private bool m_AllowSwitchOff;
+
+        protected List<Toggle> m_Toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
+
+        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        {
+            foreach (var other in m_Toggles.ToArray())
+            {
+                if (other == toggle)
+                {
+                    continue;
+                }
+                if (sendCallback)
+                {
+                    other.isOn = false;
+                }
+                else
+                {
+                    other.SetIsOnWithoutNotify(false);
+                }
+            }
+        }
+
+        public void UnregisterToggle(Toggle toggle)
+        {
+            m_Toggles.Remove(toggle);
+        }
+
+        public void RegisterToggle(Toggle toggle)
+        {
+            if (!m_Toggles.Contains(toggle))
+            {
+                m_Toggles.Add(toggle);
+            }
+        }
+
+        public bool AnyTogglesOn()
+        {
+            return m_Toggles.Find(x => x.isOn) != null;
+        }
+
+        public IEnumerable<Toggle> ActiveToggles()
+        {
+            return m_Toggles.Where(x => x.isOn);
+        }
+
+        public Toggle GetFirstActiveToggle()
+        {
+            return ActiveToggles().FirstOrDefault();
+        }
+
+        public void SetAllTogglesOff(bool sendCallback = true)
+        {
+            bool oldAllowSwitchOff = m_AllowSwitchOff;
+            m_AllowSwitchOff = true;
+            foreach (var toggle in m_Toggles.ToArray())
+            {
+                if (sendCallback)
+                {
+                    toggle.isOn = false;
+                }
+                else
+                {
+                    toggle.SetIsOnWithoutNotify(false);
+                }
+            }
+            m_AllowSwitchOff = oldAllowSwitchOff;
+        }
+    }
+}
