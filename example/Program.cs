@@ -74,7 +74,7 @@ namespace Example
                 case "quit":
                     return true;
                 case "tap":
-                    Console.WriteLine("[tap] " + rest + (PlayerLoop.Tap(rest) ? "" : " (not found)"));
+                    Console.WriteLine("[tap] " + rest + (PlayerLoop.Tap(rest) ? "" : " (nothing took the tap)"));
                     break;
                 case "type":
                     int sep = rest.IndexOf(' ');

@@ -22,6 +22,7 @@ namespace Example
             Add("OrganizationRegistQR", typeof(Project.OrganizationRegist.OrganizationRegistQRStart));
             Add("OrganizationRegistList", typeof(Project.OrganizationRegist.OrganizationRegistListStart));
             Add("OrganizationRegistTitle", typeof(Project.OrganizationRegist.OrganizationRegistTitleStart));
+            Add("OrganizationRegistConf", typeof(Project.OrganizationRegist.OrganizationRegistConfStart));
             Add("StudyHome", typeof(Project.StudyHome.StudyHomeManager));
             Add("SubStudyHome", typeof(Project.StudyHome.SubStudyHome));
             Add("Home", typeof(Project.Home.HomeManager));

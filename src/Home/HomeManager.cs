@@ -368,6 +368,9 @@ namespace Project.Home
                         }
                     }
                     break;
+                case PageType.Story:
+                    yield return isStoryApiData.EpisodeList();
+                    break;
                 case PageType.Purchase:
                     yield return isChargesApiData.GetList();
                     break;

@@ -81,6 +81,7 @@ namespace UnityEngine
             if (QuitRequested) return;
             QuitRequested = true;
             quitting?.Invoke();
+            PlayerPrefs.Save();
             Debug.Log("[app] quit");
         }
 
@@ -94,6 +95,8 @@ namespace UnityEngine
         {
             OpenedURL = null;
             QuitRequested = false;
+            platform = RuntimePlatform.LinuxPlayer;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
     }
 

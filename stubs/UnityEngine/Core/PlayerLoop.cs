@@ -142,6 +142,9 @@ namespace UnityEngine
             SceneManagement.SceneManager.ResetState();
             PlayerPrefs.ResetCache();
             Application.ResetState();
+            WebCamTexture.ResetState();
+            Input.ResetState();
+            s_pointerOver = null;
         }
 
         static void Idle()

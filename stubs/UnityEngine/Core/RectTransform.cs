@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.RectTransform): the Transform of UI objects.
 // anchoredPosition is kept as the x/y of localPosition (anchors at the parent's pivot, the
-// common layout); rect follows the anchors, sizeDelta and the parent's rect as in Unity.
+// common layout); rect follows the anchors, sizeDelta and the parent's rect as in Unity; a root
+// canvas is the size of the screen.
 using System;
 
 namespace UnityEngine
@@ -21,7 +22,24 @@ namespace UnityEngine
 
         public Vector2 anchorMin { get { return m_anchorMin; } set { m_anchorMin = value; } }
         public Vector2 anchorMax { get { return m_anchorMax; } set { m_anchorMax = value; } }
-        public Vector2 sizeDelta { get { return m_sizeDelta; } set { m_sizeDelta = value; } }
+        public Vector2 sizeDelta
+        {
+            get
+            {
+                // a root canvas is as large as the screen (divided by its scale factor), as in Unity
+                if (m_parent == null && m_gameObject != null)
+                {
+                    var canvas = m_gameObject.GetComponent<Canvas>();
+                    if (canvas != null)
+                    {
+                        float s = canvas.scaleFactor > 0f ? canvas.scaleFactor : 1f;
+                        return new Vector2(Screen.width / s, Screen.height / s);
+                    }
+                }
+                return m_sizeDelta;
+            }
+            set { m_sizeDelta = value; }
+        }
         public Vector2 pivot { get { return m_pivot; } set { m_pivot = value; } }
 
         public Vector2 anchoredPosition
@@ -49,8 +67,9 @@ namespace UnityEngine
             get
             {
                 var ps = ParentSize();
-                float w = ps.x * (m_anchorMax.x - m_anchorMin.x) + m_sizeDelta.x;
-                float h = ps.y * (m_anchorMax.y - m_anchorMin.y) + m_sizeDelta.y;
+                var sd = sizeDelta;
+                float w = m_parent == null ? sd.x : ps.x * (m_anchorMax.x - m_anchorMin.x) + sd.x;
+                float h = m_parent == null ? sd.y : ps.y * (m_anchorMax.y - m_anchorMin.y) + sd.y;
                 return new Rect(-m_pivot.x * w, -m_pivot.y * h, w, h);
             }
         }
