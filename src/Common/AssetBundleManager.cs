@@ -173,6 +173,27 @@ namespace Project.Common
         }
 
         /// <summary>
+        /// バンドルの中のファイル名（拡張子付き、フォルダからの相対パス）。無ければ空
+        /// </summary>
+        public List<string> GetAssetFileNames(string bundleName)
+        {
+            var names = new List<string>();
+            if (!m_bundles.ContainsKey(bundleName) && !LoadAssetBundle(bundleName))
+            {
+                return names;
+            }
+            foreach (string key in m_bundles[bundleName].Keys)
+            {
+                if (Path.HasExtension(key))
+                {
+                    names.Add(key);
+                }
+            }
+            names.Sort(StringComparer.Ordinal);
+            return names;
+        }
+
+        /// <summary>
         /// テキストのアセット
         /// </summary>
         public TextAsset LoadTextAsset(string bundleName, string assetName)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -246,6 +248,45 @@ namespace Project.Common
         public string GetChromeSayItVoiceFileName(int no, int sub1, int sub2)
         {
             return "_" + no + "_" + sub1 + "_" + sub2;
+        }
+
+        /// <summary>
+        /// Say It のパックの問題一覧。パックの中の辞書CSV({辞書ID}.csv)ごとに1問、辞書IDの順。
+        /// 画像({辞書ID}_{画像ID}.png/.jpg)があればその画像ID
+        /// </summary>
+        public List<Question> GetSayItQuestions(int packId)
+        {
+            var questions = new List<Question>();
+            List<string> files = Bundles.GetAssetFileNames(SayItBundle(packId));
+            var dictIds = new List<int>();
+            foreach (string file in files)
+            {
+                int dictId;
+                if (Path.GetExtension(file).ToLower() == ".csv" && int.TryParse(Path.GetFileNameWithoutExtension(file), out dictId))
+                {
+                    dictIds.Add(dictId);
+                }
+            }
+            dictIds.Sort();
+            foreach (int dictId in dictIds)
+            {
+                Question question = new Question();
+                question.packId = packId;
+                question.dictionaryId = dictId;
+                foreach (string file in files)
+                {
+                    string ext = Path.GetExtension(file).ToLower();
+                    string name = Path.GetFileNameWithoutExtension(file);
+                    int imageId;
+                    if ((ext == ".png" || ext == ".jpg") && name.StartsWith(dictId + "_") && int.TryParse(name.Substring(dictId.ToString().Length + 1), out imageId))
+                    {
+                        question.imageId = imageId;
+                        break;
+                    }
+                }
+                questions.Add(question);
+            }
+            return questions;
         }
 
         /// <summary>

@@ -117,6 +117,7 @@ namespace Project.Common
             playData.LPTMode = m_content.lpt >= 2 ? PlayData.LPT.Try : PlayData.LPT.Practice;
             int mode = Mathf.Clamp(m_content.mode - 1, (int)PlayData.SayItMode.Repeat, (int)PlayData.SayItMode.Quiz);
             playData.SelectedSayItMode = (PlayData.SayItMode)mode;
+            playData.PlayGameInfo.questionInfo = new PlayData.QuestionInfo();
 
             switch ((ContentCase)contentCase)
             {
@@ -163,9 +164,12 @@ namespace Project.Common
 
         static void SetSayIt(PlayData.SayItType type)
         {
-            PlayData.Instance.SelectedCategory = PlayData.Category.Training;
-            PlayData.Instance.SelectedTrainingType = PlayData.TrainingType.SayIt;
-            PlayData.Instance.SelectedSayItType = type;
+            PlayData playData = PlayData.Instance;
+            playData.SelectedCategory = PlayData.Category.Training;
+            playData.SelectedTrainingType = PlayData.TrainingType.SayIt;
+            playData.SelectedSayItType = type;
+            // 出題はパックの中の問題（辞書）すべて
+            playData.PlayGameInfo.questionInfo.questionList = DataManager.Instance.GetSayItQuestions(playData.PlayGameId);
         }
 
         /// <summary>

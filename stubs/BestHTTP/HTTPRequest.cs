@@ -84,7 +84,7 @@ namespace BestHTTP
             HttpClient client = GetClient(ConnectTimeout);
             CancellationTokenSource cancel = m_cancel;
             cancel.CancelAfter(Timeout);
-            Task.Run(() => Run(client, message, cancel));
+            PlayerLoop.Track(Task.Run(() => Run(client, message, cancel)));
             return this;
         }
 
