@@ -26,7 +26,12 @@ namespace Example
             var server = new GameServer.Server(FreePort(), seed);
             server.Start();
             Project.Common.WebApiManager.ServerUrl = server.Url;
+            // 新しいサーバーにはまだログインしていない
+            Project.Common.WebApiManager.Instance.sessionId = "";
             Project.Common.AssetBundleManager.ContentDirectory = dataDirectory;
+            // 課金ストアに登録してある商品の価格（円）
+            UnityEngine.Purchasing.StandardPurchasingModule.SetPrice("monthly_plan", 480m);
+            UnityEngine.Purchasing.StandardPurchasingModule.SetPrice("yearly_plan", 4800m);
             return server;
         }
 
@@ -61,6 +66,18 @@ namespace Example
             WebCamTexture.FrameWidth = w;
             WebCamTexture.FrameHeight = h;
             WebCamTexture.Frame = pixels;
+        }
+
+        /// <summary>
+        /// The account hand-over confirmation popup as the Title screen opens it (that screen is not in
+        /// src/): under uGuiCanvas, filled with the account the player entered.
+        /// </summary>
+        public static Project.Title.HandOverCheckPopup OpenHandOverPopup(string userCode, string password, string userName, int level)
+        {
+            GameObject canvas = GameObject.Find("uGuiCanvas") ?? Scenes.Canvas();
+            var popup = Project.Common.ResourceAccessor.GetPrefab("root_popup_hand_over_check_layout_root", canvas.transform).GetComponent<Project.Title.HandOverCheckPopup>();
+            popup.Setup(userCode, password, userName, level);
+            return popup;
         }
 
         /// <summary>Each active object under uGuiCanvas with the text it shows.</summary>

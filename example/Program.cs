@@ -20,19 +20,27 @@ namespace Example
         {
             if (args.Length == 0 || args[0].StartsWith("-"))
             {
-                Console.Error.WriteLine("usage: dotnet run --project example -- SCENE [--data DIR]");
+                Console.Error.WriteLine("usage: dotnet run --project example -- SCENE [--data DIR] [--play ID] [--choice TYPE:MODE:PACK]");
                 return 2;
             }
             string scene = args[0];
             string data = Path.Combine(AppContext.BaseDirectory, "data");
+            int play = 0;
             for (int i = 1; i < args.Length - 1; i++)
             {
                 if (args[i] == "--data") { data = Path.GetFullPath(args[i + 1]); }
+                if (args[i] == "--choice") { TrainingStart.Choice = args[i + 1]; }
+                if (args[i] == "--play") { play = int.Parse(args[i + 1]); }
             }
 
             GameServer.Server server = Host.Start(data);
             Console.WriteLine("[host] game server " + server.Url + ", content " + data);
             Scenes.Register();
+            if (play != 0)
+            {
+                // シナリオの画面へ直接入る時は、前の画面（レッスンの選択）が決めるものだけを置く
+                Scenes.SelectPlay(scene, play);
+            }
             SceneManager.LoadScene(scene);
 
             var commands = new BlockingCollection<string>();
@@ -89,6 +97,33 @@ namespace Example
                 case "camera":
                     Host.ShowQrCode(rest);
                     Console.WriteLine("[camera] QR code of " + rest);
+                    break;
+                case "popup":
+                    // popup handover CODE PASS NAME LEVEL: タイトル画面が開く引き継ぎ確認ポップアップ
+                    string[] a = rest.Split(' ');
+                    if (a.Length == 5 && a[0] == "handover")
+                    {
+                        Host.OpenHandOverPopup(a[1], a[2], a[3], int.Parse(a[4]));
+                        Console.WriteLine("[popup] " + rest);
+                    }
+                    else
+                    {
+                        Console.WriteLine("[host] usage: popup handover CODE PASS NAME LEVEL");
+                    }
+                    break;
+                case "cameras":
+                    // 端末のカメラ一覧（カンマ区切り）。次に開く画面から効く
+                    WebCamTexture.SetDevices(rest.Split(','));
+                    Console.WriteLine("[cameras] " + rest);
+                    break;
+                case "scene":
+                    // 次の画面のスクリプトがsrc/に無い時（Downloadの後のStudyHomeなど）、その先のシーンを開く
+                    SceneManager.LoadScene(rest);
+                    break;
+                case "page":
+                    // ホーム内のページを開く（ページのボタンがsrc/に無い時、コードのタップと同じPageJump）
+                    Project.Home.HomeManager.Instance().PageJump((Project.Home.HomeManager.PageType)Enum.Parse(typeof(Project.Home.HomeManager.PageType), rest));
+                    Console.WriteLine("[page] " + rest);
                     break;
                 case "wait":
                     PlayerLoop.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));

@@ -3,6 +3,7 @@
 // and LetterBox, an EventSystem, and the scene's start component on the canvas). A scene
 // whose scripts are not in src/ loads empty.
 using System;
+using System.Collections;
 using Project.Common;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -25,14 +26,14 @@ namespace Example
             Add("OrganizationRegistConf", typeof(Project.OrganizationRegist.OrganizationRegistConfStart));
             Add("StudyHome", typeof(Project.StudyHome.StudyHomeManager));
             Add("SubStudyHome", typeof(Project.StudyHome.SubStudyHome));
-            Add("Home", typeof(Project.Home.HomeManager));
+            SceneManager.SetSceneBuilder("Home", () => Canvas().AddComponent<HomeLogin>());
             AddScenario("Story", typeof(Project.Story.StoryManager));
             AddScenario("Special", typeof(Project.Special.SpecialManager));
             AddScenario("RolePlay", typeof(Project.Training.RolePlayManager));
-            AddLayout("SayIt", "Scenes/root_sayit_layout_root");
-            AddLayout("SpeachTraining", "Scenes/root_sayit_layout_root");
-            AddLayout("SpeachTrainingORG", "Scenes/root_sayit_layout_root");
-            AddLayout("LightningGame", "Scenes/root_lightning_game_layout_root");
+            AddTraining("SayIt");
+            AddTraining("SpeachTraining");
+            AddTraining("SpeachTrainingORG");
+            SceneManager.SetSceneBuilder("LightningGame", () => Canvas().AddComponent<LightningStart>());
             AddLayout("ResultORG", "Scenes/root_result_org_layout_root");
             SceneManager.SetSceneBuilder("PhonicsGame", () =>
             {
@@ -48,17 +49,40 @@ namespace Example
 
         static void AddScenario(string scene, Type manager)
         {
-            SceneManager.SetSceneBuilder(scene, () =>
+            SceneManager.SetSceneBuilder(scene, () => Canvas().AddComponent<ScenarioStart>().manager = manager);
+        }
+
+        /// <summary>
+        /// What choosing a lesson on the previous screen sets before a scenario scene: the game id
+        /// (it names the scenario), the chosen item and the category (it picks the scenario folder).
+        /// </summary>
+        public static void SelectPlay(string scene, int id)
+        {
+            PlayData data = PlayData.Instance;
+            data.PlayGameId = id;
+            data.PlayGameInfo.smallItem = new SmallItem { id = id };
+            switch (scene)
             {
-                Component c = Canvas().AddComponent(manager);
-                Set(c, "m_mainPrefab", Resources.Load<GameObject>("Scenes/root_scenario_layout_root"));
-            });
+                case "Story": data.SelectedCategory = PlayData.Category.Story; break;
+                case "Special": data.SelectedCategory = PlayData.Category.Special; break;
+                case "RolePlay":
+                    data.SelectedCategory = PlayData.Category.Training;
+                    data.SelectedTrainingType = PlayData.TrainingType.RolePlay;
+                    break;
+            }
+            data.PlayGameInfo.category = data.SelectedCategory;
         }
 
         /// <summary>A scene whose layout object (with its controller) sits under uGuiCanvas/Main.</summary>
         static void AddLayout(string scene, string prefab)
         {
             SceneManager.SetSceneBuilder(scene, () => Canvas().AddComponent<SceneLayout>().prefab = prefab);
+        }
+
+        /// <summary>Say It / speech training: the Say It layout (SayItManager) after TrainingStart.</summary>
+        static void AddTraining(string scene)
+        {
+            SceneManager.SetSceneBuilder(scene, () => Canvas().AddComponent<TrainingStart>().scene = scene);
         }
 
         /// <summary>uGuiCanvas (Canvas, CanvasScaler, InitializeUI) and the EventSystem.</summary>
@@ -72,7 +96,7 @@ namespace Example
         }
 
         /// <summary>Sets a serialized field, as the scene file does.</summary>
-        static void Set(object target, string field, object value)
+        internal static void Set(object target, string field, object value)
         {
             Type t = target.GetType();
             while (t != null)
@@ -82,6 +106,158 @@ namespace Example
                 t = t.BaseType;
             }
             throw new MissingFieldException(target.GetType().Name, field);
+        }
+    }
+
+    /// <summary>
+    /// What the Title/Boot screens (not in src/) do before Home: log in with the login id the device
+    /// keeps through the app's own login (IAPManager.IAPCheck: AuthLogin, then the billing state),
+    /// start the store (IAPManager.StartInit), then start HomeManager.
+    /// </summary>
+    public class HomeLogin : MonoBehaviour
+    {
+        /// <summary>The login id kept on the device when none is stored: the seed's player (not an organization user).</summary>
+        public static string DefaultLoginId = "player01";
+
+        IEnumerator Start()
+        {
+            if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
+            {
+                if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
+                {
+                    PlayData.Instance.LoginId = DefaultLoginId;
+                }
+                bool loggedIn = false;
+                yield return IAPManager.Instance.IAPCheck(success => loggedIn = success);
+                Debug.Log("[host] login " + PlayData.Instance.LoginId + (loggedIn ? "" : " failed"));
+            }
+            IAPManager.Instance.StartInit();
+            while (IAPManager.Instance.isIPAStatus != IAPManager.IPAStatus.Initialize && IAPManager.Instance.isIPAStatus != IAPManager.IPAStatus.InitializeError)
+            {
+                yield return null;
+            }
+            gameObject.AddComponent<Project.Home.HomeManager>();
+        }
+    }
+
+    /// <summary>
+    /// A Say It / speech training scene. Started directly (no session yet), it first does what the
+    /// screens before it do: the login (the title's IAPManager.IAPCheck, or the organization login
+    /// for SpeachTrainingORG) and the choice that Home's training select or an organization lesson
+    /// start leaves in PlayData. Then the Say It layout (SayItManager) under uGuiCanvas/Main.
+    /// </summary>
+    public class TrainingStart : MonoBehaviour
+    {
+        /// <summary>The choice of a direct start (`--choice`): "TYPE:MODE:PACK" for Say It, "PACK" for speech training.</summary>
+        public static string Choice;
+        public string scene;
+
+        IEnumerator Start()
+        {
+            if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
+            {
+                bool organization = scene == "SpeachTrainingORG";
+                if (organization)
+                {
+                    yield return WebApiManager.Instance.OrganizationLoginSequence("ORG001", "student01", () => { }, e => Debug.Log("[host] login failed " + e));
+                    if (PlayData.Instance.isOrganizationLoginResponse != null)
+                    {
+                        PlayData.Instance.UserID = PlayData.Instance.isOrganizationLoginResponse.userId;
+                        PlayData.Instance.isOrganization = true;
+                    }
+                }
+                else
+                {
+                    if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
+                    {
+                        PlayData.Instance.LoginId = HomeLogin.DefaultLoginId;
+                    }
+                    yield return IAPManager.Instance.IAPCheck(success => { });
+                }
+                Choose(organization);
+            }
+            Instantiate(Resources.Load("Scenes/root_sayit_layout_root"), GetComponent<InitializeUI>().GetMain(), false);
+        }
+
+        void Choose(bool organization)
+        {
+            PlayData playData = PlayData.Instance;
+            string[] choice = (Choice ?? (scene == "SayIt" ? "WhatsThis:Quiz:1004" : "1002")).Split(':');
+            int pack = int.Parse(choice[choice.Length - 1]);
+            playData.PlayGameId = pack;
+            playData.PlayGameInfo = new PlayData.PlayGameInfoData();
+            playData.PlayGameInfo.category = PlayData.Category.Training;
+            playData.PlayGameInfo.smallItem = new SmallItem();
+            playData.PlayGameInfo.smallItem.id = pack;
+            playData.SelectedCategory = PlayData.Category.Training;
+            if (scene == "SayIt")
+            {
+                playData.SelectedTrainingType = PlayData.TrainingType.SayIt;
+                playData.SelectedSayItType = (PlayData.SayItType)Enum.Parse(typeof(PlayData.SayItType), choice[0]);
+                playData.SelectedSayItMode = (PlayData.SayItMode)Enum.Parse(typeof(PlayData.SayItMode), choice[1]);
+                playData.PlayGameInfo.questionInfo.questionList = DataManager.Instance.GetSayItQuestions(pack);
+            }
+            else
+            {
+                playData.SelectedTrainingType = PlayData.TrainingType.SpeachTraining;
+                if (organization)
+                {
+                    playData.PlayGameInfo.isOrgCase = WebApiManager.OrganizationLessonListResponse.ContentCase.READING;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The Lightning game. Started directly (no session yet), it first does what the screens before
+    /// it do: the title's login (IAPManager.IAPCheck) and Home's training select, which leaves the
+    /// chosen item in PlayData.PlayGameInfo.smallItem (its CSVs are the content folder's
+    /// lightning/ID). Then the layout (LightningGameButtonController) under uGuiCanvas/Main.
+    /// </summary>
+    public class LightningStart : MonoBehaviour
+    {
+        /// <summary>The item of a direct start without `--play`.</summary>
+        public static int DefaultItemId = 5001;
+
+        IEnumerator Start()
+        {
+            if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
+            {
+                if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
+                {
+                    PlayData.Instance.LoginId = HomeLogin.DefaultLoginId;
+                }
+                yield return IAPManager.Instance.IAPCheck(success => { });
+                if (PlayData.Instance.PlayGameInfo.smallItem == null)
+                {
+                    PlayData.Instance.PlayGameInfo.smallItem = new SmallItem { id = DefaultItemId };
+                }
+            }
+            Instantiate(Resources.Load("Scenes/root_lightning_game_layout_root"), GetComponent<InitializeUI>().GetMain(), false);
+        }
+    }
+
+    /// <summary>
+    /// A scenario scene (Story, Special, RolePlay): its manager on uGuiCanvas with the scenario layout
+    /// as m_mainPrefab. Started directly (no session yet), it first logs in as the title does
+    /// (IAPManager.IAPCheck with the login id the device keeps).
+    /// </summary>
+    public class ScenarioStart : MonoBehaviour
+    {
+        public Type manager;
+
+        IEnumerator Start()
+        {
+            if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
+            {
+                if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
+                {
+                    PlayData.Instance.LoginId = HomeLogin.DefaultLoginId;
+                }
+                yield return IAPManager.Instance.IAPCheck(success => { });
+            }
+            Component c = gameObject.AddComponent(manager);
+            Scenes.Set(c, "m_mainPrefab", Resources.Load<GameObject>("Scenes/root_scenario_layout_root"));
         }
     }
 

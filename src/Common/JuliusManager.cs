@@ -241,9 +241,8 @@ namespace Project.Common
                     m_status = Status.Initialize;
                     break;
                 case Status.Recognition:
+                    // 聞いている発話は最後まで聞いてから結果を出す（Update で終了）
                     m_stopRequested = true;
-                    m_speechEndTime = Time.time;
-                    BeginEnd();
                     break;
                 case Status.ToEnd:
                     m_stopRequested = true;
@@ -313,8 +312,9 @@ namespace Project.Common
                     break;
 
                 case Status.Recognition:
-                    // 自動切替では発話の後、余白時間の無音で終了（手動切替はボタンを離したときのStopで終了）
-                    if (m_isAutoEnd && Time.time >= m_speechEndTime + m_recognizer.TailMargin / 1000f)
+                    // 自動切替では発話の後、余白時間の無音で終了（手動切替はボタンを離したときのStopで、発話が終わったら終了）
+                    if ((m_isAutoEnd && Time.time >= m_speechEndTime + m_recognizer.TailMargin / 1000f)
+                        || (m_stopRequested && Time.time >= m_speechEndTime))
                     {
                         BeginEnd();
                     }

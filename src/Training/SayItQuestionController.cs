@@ -57,7 +57,7 @@ namespace Project.Training
             }
             Manager.DictId = question.dictionaryId;
             Manager.SetRetirePart(no + 1);
-            Manager.SetJuliusDictIndex(no);
+            Manager.SetJuliusDictIndex(no + 1);
 
             Manager.isSpeak = false;
             Manager.isSuccess = false;

@@ -418,12 +418,23 @@ namespace GameServer
                 questions++;
                 correct += Int((JsonObject)g, "Count") > 0 ? 1 : 0;
             }
+            int accuracy = questions == 0 ? 0 : correct * 100 / questions;
+            // Grades 1 (best) to 5 from the accuracy; judgement 1 when every answer is correct.
+            int grade = accuracy >= 90 ? 1 : accuracy >= 70 ? 2 : accuracy >= 50 ? 3 : accuracy >= 30 ? 4 : 5;
+            JsonObject content = Array("units").Cast<JsonObject>().SelectMany(u => Arr(u, "lessons").Cast<JsonObject>())
+                .SelectMany(l => Arr(l, "contents").Cast<JsonObject>()).FirstOrDefault(c => Int(c, "contentID") == Int(req, "contentID"));
             return new JsonObject
             {
+                ["middleItemName"] = content == null ? "" : Str(content, "title"),
                 ["lpt"] = Int(req, "lpt"),
                 ["questionsNum"] = questions,
                 ["correctNum"] = correct,
-                ["accuracy"] = questions == 0 ? 0 : correct * 100 / questions,
+                ["judgement"] = questions > 0 && correct == questions ? 1 : 0,
+                ["accuracy"] = accuracy,
+                ["pronunciationEval"] = grade,
+                ["impressionEval"] = grade,
+                ["fluencyEval"] = grade,
+                ["talkEval"] = grade,
                 ["userInfo"] = UserInfo(user),
             };
         }

@@ -196,7 +196,8 @@ namespace UnityEngine
 
         /// <summary>
         /// The active object at path: GameObject.Find(path), else the active object whose hierarchy path
-        /// ends with "/" + path (the shortest such path).
+        /// ends with "/" + path (the shortest such path). "PATH[TEXT]" picks, among the objects at PATH
+        /// (several cells or cards of one prefab share a name), the one whose Text or a child's shows TEXT.
         /// </summary>
         public static GameObject FindActive(string path)
         {
@@ -204,6 +205,11 @@ namespace UnityEngine
             if (found != null)
             {
                 return found;
+            }
+            int open = path.LastIndexOf('[');
+            if (open > 0 && path.EndsWith("]"))
+            {
+                return FindShowing(path.Substring(0, open), path.Substring(open + 1, path.Length - open - 2));
             }
             GameObject best = null;
             int bestLength = int.MaxValue;
@@ -214,6 +220,29 @@ namespace UnityEngine
                 {
                     best = t.gameObject;
                     bestLength = full.Length;
+                }
+            }
+            return best;
+        }
+
+        static GameObject FindShowing(string path, string text)
+        {
+            GameObject best = null;
+            int bestLength = int.MaxValue;
+            foreach (var t in Object.FindObjectsOfType<Transform>())
+            {
+                string full = HierarchyPath(t);
+                if ((full == path || full.EndsWith("/" + path)) && full.Length < bestLength)
+                {
+                    foreach (var label in t.GetComponentsInChildren<Text>())
+                    {
+                        if (label.text == text)
+                        {
+                            best = t.gameObject;
+                            bestLength = full.Length;
+                            break;
+                        }
+                    }
                 }
             }
             return best;
