@@ -122,7 +122,13 @@ namespace Example
                     break;
                 case "page":
                     // ホーム内のページを開く（ページのボタンがsrc/に無い時、コードのタップと同じPageJump）
-                    Project.Home.HomeManager.Instance().PageJump((Project.Home.HomeManager.PageType)Enum.Parse(typeof(Project.Home.HomeManager.PageType), rest));
+                    Project.Home.HomeManager.PageType page;
+                    if (Project.Home.HomeManager.Instance() == null || !Enum.TryParse(rest, out page))
+                    {
+                        Console.WriteLine("[host] page NAME works on the Home scene (NAME: a HomeManager.PageType)");
+                        break;
+                    }
+                    Project.Home.HomeManager.Instance().PageJump(page);
                     Console.WriteLine("[page] " + rest);
                     break;
                 case "wait":

@@ -230,6 +230,7 @@ namespace Example
                 yield return IAPManager.Instance.IAPCheck(success => { });
                 if (PlayData.Instance.PlayGameInfo.smallItem == null)
                 {
+                    PlayData.Instance.PlayGameId = DefaultItemId;
                     PlayData.Instance.PlayGameInfo.smallItem = new SmallItem { id = DefaultItemId };
                 }
             }

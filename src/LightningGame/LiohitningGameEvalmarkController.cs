@@ -20,7 +20,7 @@ namespace Project.LightningGame
         /// <summary>
         /// 一番速い正解(ボーナス2)
         /// </summary>
-        public IEnumerator Corect2(float time, int combo, float wait)
+        public IEnumerator Corect1(float time, int combo, float wait)
         {
             return ShowMark("k03", time, combo, wait);
         }
@@ -28,7 +28,7 @@ namespace Project.LightningGame
         /// <summary>
         /// 速い正解(ボーナス1)
         /// </summary>
-        public IEnumerator Corect1(float time, int combo, float wait)
+        public IEnumerator Corect2(float time, int combo, float wait)
         {
             return ShowMark("k02", time, combo, wait);
         }
@@ -60,9 +60,9 @@ namespace Project.LightningGame
         private IEnumerator ShowMark(string key, float time, int combo, float wait)
         {
             m_mark.View.StartAnimGoStop("go_in_" + key, "st_in_" + key);
-            // 時間は小数2桁まで、コンボは2以上のときだけ表示
+            // 時間は小数2桁まで、コンボはボーナスが付くとき(1以上)だけ表示
             m_timeText.text = time < 0 ? string.Empty : time.ToString("0.00");
-            m_comboText.text = combo < 2 ? string.Empty : combo.ToString() + " COMBO";
+            m_comboText.text = combo < 1 ? string.Empty : combo.ToString() + " COMBO";
             yield return new WaitForSeconds(wait);
         }
     }

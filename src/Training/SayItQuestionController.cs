@@ -44,10 +44,26 @@ namespace Project.Training
         protected List<QuestionDetails> m_detailsList = new List<QuestionDetails>();
 
         /// <summary>
-        /// 問題を出す：パック・辞書を切り替え、回答候補を読み、問題を表示する
+        /// 問題を出す：回答候補を読み、問題（絵か文）を表示する
         /// </summary>
         /// <returns>回答候補が読めたか</returns>
         protected IEnumerator ShowQuestion(int no, System.Action<bool> result)
+        {
+            if (!LoadQuestion(no))
+            {
+                result(false);
+                yield break;
+            }
+
+            yield return Manager.SetQuestionType(Manager.PackId, Manager.DictId, Questions[no]);
+            result(true);
+        }
+
+        /// <summary>
+        /// 問題の準備：パック・辞書を切り替え、回答候補を読む
+        /// </summary>
+        /// <returns>回答候補が読めたか</returns>
+        protected bool LoadQuestion(int no)
         {
             Question question = Questions[no];
             m_questionNo = no;
@@ -68,13 +84,10 @@ namespace Project.Training
             m_detailsList = Manager.GetQuestionDetailsList(Manager.PackId, Manager.DictId);
             if (m_detailsList.Count == 0)
             {
-                result(false);
-                yield break;
+                return false;
             }
             PlayData.Instance.GameResult.questionList.Add(m_detailsList[0].answerEn);
-
-            yield return Manager.SetQuestionType(Manager.PackId, Manager.DictId, question);
-            result(true);
+            return true;
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ namespace Project.Training
         public IEnumerator StartSpeachTraining()
         {
             Manager.EnterAnimationForSpeachTraining();
+            Voice.MicOnOffButton_Init();
             yield return Manager.ShowTouchToStart();
 
             if (!LoadContents())
@@ -33,9 +34,8 @@ namespace Project.Training
         {
             for (int no = 0; no < Questions.Count; no++)
             {
-                bool loaded = false;
-                yield return ShowQuestion(no, x => loaded = x);
-                if (!loaded)
+                // 言う文は答えの枠に出す（問題ボードは使わない）
+                if (!LoadQuestion(no))
                 {
                     yield break;
                 }
@@ -51,6 +51,12 @@ namespace Project.Training
                     yield return null;
                 }
                 yield return Manager.StopJulius();
+                if (Manager.isSpeak)
+                {
+                    // 言い終わったら録音系ボタンを戻す（録音の再生、NEXT）
+                    Manager.RecordingButtonSetValid(true);
+                    Manager.ChangeMicStatusPrePush();
+                }
 
                 Manager.NextButtonSetValid(true);
                 while (!Manager.isNext)
@@ -93,11 +99,12 @@ namespace Project.Training
         }
 
         /// <summary>
-        /// 教材と全問の辞書を読み込む
+        /// 教材と全問の辞書を読み込む（出題は教材の文すべて）
         /// </summary>
         protected virtual bool LoadContents()
         {
             DataManager.Instance.LoadSayItAssetBundle(Manager.PackId);
+            PlayData.Instance.PlayGameInfo.questionInfo.questionList = DataManager.Instance.GetSayItQuestions(Manager.PackId);
             List<int> dictionaryIds = new List<int>();
             foreach (Question question in Questions)
             {

@@ -5,18 +5,26 @@ namespace Project.Training
 {
     /// <summary>
     /// 「タッチして始めてください」表示
-    /// タップされると消える
+    /// 出てくる演出の間が再生中、タップされると消える
     /// </summary>
     public class TouchToStartController : MonoBehaviour, IPointerClickHandler
     {
-        private bool m_isPlaying = true;
+        /// <summary>出てくる演出の長さ</summary>
+        private const float ANIM_TIME = 1.0f;
+
+        private float m_time;
 
         /// <summary>
-        /// 表示中（タップ待ち）か
+        /// 出てくる演出の再生中か
         /// </summary>
         public bool IsPlaying()
         {
-            return m_isPlaying;
+            return m_time < ANIM_TIME;
+        }
+
+        private void Update()
+        {
+            m_time += Time.deltaTime;
         }
 
         /// <summary>
@@ -24,11 +32,6 @@ namespace Project.Training
         /// </summary>
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (!m_isPlaying)
-            {
-                return;
-            }
-            m_isPlaying = false;
             Destroy(gameObject);
         }
     }

@@ -12,7 +12,10 @@ namespace Game.Tests
         {
             Example.TrainingStart.Choice = choice;
             var game = new GameHost(scene);
-            Assert.True(game.Until(() => game.Tap(TouchToStart)));
+            // the first time, the help on the mic comes up over "touch to start"
+            Assert.True(game.Until(() => game.Shows("Mic")));
+            Assert.True(game.Tap("bt_close"));
+            Assert.True(game.Tap(TouchToStart));
             return game;
         }
 
@@ -23,7 +26,9 @@ namespace Game.Tests
             {
                 // push to talk: say, then the mic button
                 Julius.JuliusEngine.Say("apple");
-                Assert.True(game.Until(() => JuliusManager.GetStatus() == JuliusManager.Status.Initialize && game.Tap("m_pushButton") && game.Shows("りんご\\napple")));
+                Assert.True(game.Until(() => game.Logged("pushにする")));
+                Assert.True(game.Tap("m_pushButton"));
+                Assert.True(game.Until(() => game.Shows("りんご\\napple")));
 
                 // the mic mode button switches to listening by itself
                 Assert.True(game.Tap("m_micOffButton"));

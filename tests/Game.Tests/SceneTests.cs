@@ -14,25 +14,13 @@ namespace Game.Tests
         {
             using (var game = new GameHost("OrganizationRegist"))
             {
-                foreach (var t in new[] { SceneChanger.TransType.Loading, SceneChanger.TransType.Non })
-                {
-                    P("== " + t);
-                    SceneChanger.LoadScene(SceneChanger.Scene.OrganizationRegistTitle, t);
-                    for (int i = 0; i < 12; i++)
-                    {
-                        PlayerLoop.Step();
-                        var sc = SceneController.Instance.transform;
-                        string kids = "";
-                        foreach (Transform c in sc) { kids += c.name + "[" + c.childCount + "] "; }
-                        P(i + " " + game.Scene + " " + kids + SceneController.Instance.isChangeScene + " " + SceneController.m_nowSceneName);
-                    }
-                }
-                P("== org home");
-                PlayData.Instance.isOrganization = true;
-                SceneChanger.LoadScene(SceneChanger.Scene.Home);
-                game.Until(() => !SceneController.Instance.isChangeScene);
-                P(game.Scene + " " + SceneController.m_nowSceneName);
-                lock (game.Log) { foreach (var l in game.Log) if (!l.StartsWith("_SceneController (")) P(l); }
+                P(game.Screen);
+                var main = GameObject.Find("uGuiCanvas/Main").GetComponent<RectTransform>();
+                var lb = GameObject.Find("uGuiCanvas/Main/LetterBox").GetComponent<RectTransform>();
+                P("main " + main.rect + " lb " + lb.rect + " last " + (lb.GetSiblingIndex() == main.childCount - 1));
+                SceneChanger.LoadScene(SceneChanger.Scene.OrganizationRegistTitle, SceneChanger.TransType.Base);
+                PlayerLoop.Step(); PlayerLoop.Step();
+                P(game.Screen);
             }
         }
     }

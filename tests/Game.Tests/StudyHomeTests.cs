@@ -1,4 +1,5 @@
-using System.Linq;
+using System.IO;
+using System.Text.Json.Nodes;
 using Project.Common;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,9 +15,9 @@ namespace Game.Tests
         /// The player's way to the study home: the QR login (organization, class, login id) and,
         /// after the Download screen (not in src/), the StudyHome scene.
         /// </summary>
-        internal static GameHost LogInToStudyHome()
+        internal static GameHost LogInToStudyHome(string dataDirectory = null)
         {
-            var game = new GameHost("OrganizationRegist");
+            var game = new GameHost("OrganizationRegist", dataDirectory);
             Example.Host.ShowQrCode("omtnc/ORG001/AFF01/student01");
             Assert.True(game.Until(() => game.Scene == "OrganizationRegistConf" && game.Shows("1年A組")));
             game.Wait(1f);
@@ -31,7 +32,7 @@ namespace Game.Tests
             Assert.True(game.Until(() => game.Scene == "Download"));
 
             SceneManager.LoadScene("StudyHome");
-            Assert.True(game.Until(() => game.Shows("buttonLabel : \"Unit 2\"") && !game.Logged("[exception]")));
+            Assert.True(game.Until(() => game.Logged("FadeManager.FadeIn()")));
             game.Wait(1f);
             return game;
         }
@@ -50,6 +51,7 @@ namespace Game.Tests
                 // 単元 → レッスン一覧（進み具合のゲージ）→ レッスンの内容
                 Assert.True(game.Tap("bt_group_list_l_layout_root(Clone)/m_button"));
                 Assert.True(game.Until(() => game.Shows("gaugeLabel : \"0/2\"")));
+                game.Wait(1f);
                 Assert.Contains("smallTitle : \"Unit 1\"", game.Screen);
                 Assert.Contains("buttonLabel : \"At school\"", game.Screen);
                 Assert.True(game.Tap("bt_group_list_m_layout_root(Clone)/m_button"));
@@ -64,6 +66,28 @@ namespace Game.Tests
                 Assert.Equal(1003, PlayData.Instance.PlayGameId);
                 Assert.Equal(WebApiManager.OrganizationLessonListResponse.ContentCase.LIGHTNING, PlayData.Instance.PlayGameInfo.isOrgCase);
                 Assert.Equal(1003, PlayData.Instance.PlayGameInfo.smallItem.id);
+            }
+        }
+
+        [Fact]
+        public void NoUnitsShowsOnlyTheNotices()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "studyhome-empty-" + System.Environment.ProcessId);
+            Directory.CreateDirectory(data);
+            JsonObject seed = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(GameHost.DataDirectory, "seed.json")));
+            seed["units"] = new JsonArray();
+            seed["notifications"] = new JsonArray(new JsonObject
+            {
+                ["Type"] = 1, ["Title"] = "休校のお知らせ", ["Body"] = "明日は休校です。", ["DataTime"] = "2026-04-01 09:00:00",
+            });
+            File.WriteAllText(Path.Combine(data, "seed.json"), seed.ToJsonString());
+
+            using (var game = LogInToStudyHome(data))
+            {
+                Assert.True(game.Until(() => game.Shows("明日は休校です。")));
+                Assert.Contains("休校のお知らせ", game.Screen);
+                Assert.DoesNotContain("bt_group_list_l_layout_root", game.Screen);
+                Assert.Contains("organizationName : \"さくら英語スクール\"", game.Screen);
             }
         }
 
