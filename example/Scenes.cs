@@ -259,6 +259,9 @@ namespace Example
             }
             Component c = gameObject.AddComponent(manager);
             Scenes.Set(c, "m_mainPrefab", Resources.Load<GameObject>("Scenes/root_scenario_layout_root"));
+            // the title's and the log's textures (missing art: blank packs)
+            Scenes.Set(c, "m_titleTexUVFilePack", gameObject.AddComponent<ToolSystem.Gfx.TexUVFilePack>());
+            Scenes.Set(c, "m_logTexUVFilePack", gameObject.AddComponent<ToolSystem.Gfx.TexUVFilePack>());
         }
     }
 

@@ -75,5 +75,170 @@ namespace Game.Tests
                 Assert.Contains("StoreName : \"Hanako's Bakery\"", game.Screen);
             }
         }
+
+        /// <summary>The counts the furniture list shows, in screen order.</summary>
+        static List<string> ListedCounts(GameHost game)
+        {
+            return game.Screen.Split('\n').Where(l => l.Contains("/m_numText : ")).Select(l => l.Substring(l.IndexOf(": \"") + 3).TrimEnd('"')).ToList();
+        }
+
+        [Fact]
+        public void InteriorListsSortsAndPlacesFurniture()
+        {
+            using (var game = StartHome())
+            {
+                // src/ has no inventory call: the owned furniture is put where HomeManager keeps it
+                var inventory = HomeManager.Instance().isInventoryApiData.isHaveFurnitures;
+                inventory.Add(new Item { itemId = 110010001, num = 2, maxNum = 3, category = 1, classification = 110, rarity = 2, displayOrder = 2 });
+                inventory.Add(new Item { itemId = 110010002, num = 1, maxNum = 1, category = 1, classification = 110, rarity = 3, displayOrder = 1 });
+                inventory.Add(new Item { itemId = 120010001, num = 4, maxNum = 4, category = 1, classification = 120, rarity = 1, displayOrder = 3 });
+
+                Jump(game, HomeManager.PageType.Interior, "模様替え");
+                // the furniture tab opens on its first kind, tables, in display order
+                Assert.Contains("m_subTypeText : \"テーブル\"", game.Screen);
+                Assert.Equal(new[] { "1/1", "2/3" }, ListedCounts(game));
+
+                // the sort dropdown: rarity, highest first
+                Dropdown sort = GameObject.Find("uGuiCanvas/Main/root_interior_layout_root(Clone)/m_sortDropdown").GetComponent<Dropdown>();
+                sort.onValueChanged.Invoke(1);
+                game.Wait(1.5f);
+                Assert.Equal(new[] { "2/3", "1/1" }, ListedCounts(game));
+
+                // choosing the wooden table starts placing it at its start cell; placing it writes the map
+                Assert.True(game.Tap("m_cellButton"));
+                InteriorController interior = ShopEditManager.Instance.isInteriorController;
+                Assert.Equal("110010001", interior.isInteriorView.isInteriorMoveController.isItem.interiorId);
+                Assert.True(interior.AddConfirmFurniture());
+                InteriorController.Save save = interior.SetFurniture();
+                Assert.Equal(1, save.isDiff.isAdd["110010001"]);
+                Assert.Equal("V1,0,330020425,420020411,110010001:4:4:1", Encoding.UTF8.GetString(Convert.FromBase64String(save.isDiff.isData)));
+                Assert.Equal(4, save.isFloorGredNum);
+                Assert.Equal(4, save.isScore);
+
+                // the saved data loads back into the same layout; a cell the table takes cannot take another
+                interior.Clear();
+                interior.init(save.isDiff.isData);
+                Assert.Single(interior.isInteriorView.isCells[5][5].isItems);
+                Assert.Equal("110010001", interior.isInteriorView.isCells[4][4].isImageItems[0].interiorId);
+            }
+        }
+
+        /// <summary>The cards the collection shows (screen order): thumbnail name, or "closed".</summary>
+        static List<string> Cards()
+        {
+            var result = new List<string>();
+            foreach (CollectionCellController cell in UnityEngine.Object.FindObjectsOfType<CollectionCellController>())
+            {
+                if (!cell.gameObject.activeInHierarchy) { continue; }
+                bool open = cell.m_thumbnail.GetComponent<UguiInfoImageComponent>().View.enabled;
+                result.Add(open ? cell.m_thumbnail.sprite.name : "closed");
+            }
+            return result;
+        }
+
+        [Fact]
+        public void CollectionShowsCardsByCategoryClosedOnesBlank()
+        {
+            using (var game = StartHome())
+            {
+                // src/ has no inventory call: the collection is put where HomeManager keeps it
+                var cards = HomeManager.Instance().isInventoryApiData.isCollectionDatas;
+                cards.Add(new CollectionData { id = 330020425, index = 1, category = InteriorData.Category.Wall, isOpen = true });
+                cards.Add(new CollectionData { id = 110010002, index = 2, category = InteriorData.Category.Furniture, isOpen = true });
+                cards.Add(new CollectionData { id = 120010001, index = 3, category = InteriorData.Category.Furniture, isOpen = false });
+                cards.Add(new CollectionData { id = 110010001, index = 1, category = InteriorData.Category.Furniture, isOpen = true });
+
+                Jump(game, HomeManager.PageType.Collection, "コレクション");
+                Assert.Equal(new[] { "tn_330020425", "tn_110010002", "closed", "tn_110010001" }, Cards());
+
+                // the dropdown's furniture choice: only furniture, in index order
+                GameObject.Find("uGuiCanvas/Main/root_collection_layout_root(Clone)/m_base/m_sortDropDown").GetComponent<Dropdown>().onValueChanged.Invoke(1);
+                game.Wait(1f);
+                Assert.Equal(new[] { "tn_110010001", "tn_110010002", "closed" }, Cards());
+            }
+        }
+
+        static string Medal(string button)
+        {
+            return GameObject.Find("uGuiCanvas/Main/root_study_chart_layout_root(Clone)/" + button + "/tbl_frame (AbsoluteLayout)").GetComponent<UguiInfoComponent>().View.AnimName;
+        }
+
+        [Fact]
+        public void StudyChartRatesMedalsAndLevels()
+        {
+            using (var game = StartHome())
+            {
+                // seed rates (per mille): quest 500, story 1000, training 200, special 0
+                Jump(game, HomeManager.PageType.Study, "学習");
+                Assert.Equal("01", Medal("m_questButton"));
+                Assert.Equal("03", Medal("m_storyButton"));
+                Assert.Equal("00", Medal("m_trainingButton"));
+                Assert.Equal("non", Medal("m_specialButton"));
+
+                // the quest chart: one level down loads its medium items
+                Assert.True(game.Tap("m_questButton"));
+                Assert.True(game.Until(() => HomeManager.Instance().GetNowPage() == HomeManager.PageType.StudyChartMedium && !FadeManager.IsFade()));
+                game.Wait(1f);
+                Assert.Equal(1, PlayData.Instance.SelectedStudyChartContents);
+                List<StudyChartMediumItem> medium = HomeManager.Instance().isStudyMapApiData.mediumItemList;
+                Assert.Equal(new[] { 200, 800 }, medium.Select(m => m.clearRate));
+
+                // the medium page's list is not in src/: its cells are made as that page would
+                Transform main = GameObject.Find("uGuiCanvas/Main").transform;
+                var cells = medium.Select(m =>
+                {
+                    GameObject cell = ResourceAccessor.GetPrefab("bt_study_chart_m_layout_root", main);
+                    cell.GetComponent<StudyChartMediumCell>().Setup(m);
+                    return cell;
+                }).ToList();
+                game.Wait(0.5f);
+                Assert.Equal("00", cells[0].transform.Find("m_medal").GetComponent<UguiInfoComponent>().View.AnimName);
+                Assert.Equal("02", cells[1].transform.Find("m_medal").GetComponent<UguiInfoComponent>().View.AnimName);
+
+                // its chart text goes one more level down, to the small items of 1-1
+                Assert.True(game.Tap("bt_study_chart_m_layout_root(Clone)/m_button"));
+                Assert.True(game.Until(() => HomeManager.Instance().GetNowPage() == HomeManager.PageType.StudyChartSmall && !FadeManager.IsFade()));
+                Assert.Equal(1, PlayData.Instance.SelectedStudyChartSubContents);
+                StudyChartSmallItem small = Assert.Single(HomeManager.Instance().isStudyMapApiData.smallItemList);
+                GameObject smallCell = ResourceAccessor.GetPrefab("bt_study_chart_s_layout_root", main);
+                smallCell.GetComponent<StudyChartSmallCell>().Setup(small);
+                game.Wait(0.5f);
+                Assert.Contains("m_contentsName : \"Greetings\"", game.Screen);
+                Assert.Contains("m_progressText : \"1/5\"", game.Screen);
+                Assert.Contains("m_no/txt : \"100\"", game.Screen);
+                Assert.Equal(0.2f, smallCell.GetComponentInChildren<GaugeController>().value, 3);
+            }
+        }
+
+        [Fact]
+        public void MenuHelpAndContactMail()
+        {
+            using (var game = StartHome())
+            {
+                // the user code is kept by the Title screen (not in src/); AuthLogin does not return it
+                PlayData.Instance.UserCode = "HANA0001";
+                Jump(game, HomeManager.PageType.Menu, "メニュー");
+                string[] menu = game.Screen.Split('\n').Where(l => l.Contains("/m_titleText : ")).Select(l => l.Substring(l.IndexOf(": \"") + 3).TrimEnd('"')).ToArray();
+                Assert.Equal(new[] { "設定", "マイク設定", "ヘルプ", "お問い合わせ", "プレミアム購入", "利用規約", "プライバシーポリシー", "ライセンス" }, menu);
+
+                Assert.True(game.Tap("m_button[ヘルプ]"));
+                Assert.True(game.Until(() => TitleText() == "ヘルプ" && game.Shows("m_titleText : \"FAQ\"")));
+                Assert.Contains("m_titleText : \"LightningGame\"", game.Screen);
+                game.Wait(1f);
+                Assert.True(game.Tap("Header/Back"));
+                Assert.True(game.Until(() => TitleText() == "メニュー" && game.Shows("プレミアム購入")));
+                game.Wait(1f);
+
+                Assert.True(game.Tap("m_button[お問い合わせ]"));
+                Assert.True(game.Until(() => TitleText() == "お問い合わせ"));
+                game.Wait(1f);
+                Assert.True(game.Tap("m_contactButton"));
+                string url = Application.OpenedURL;
+                Assert.StartsWith("mailto:support@mailhost.example?subject=" + Uri.EscapeDataString("本アプリについて") + "&body=", url);
+                string body = Uri.UnescapeDataString(url.Substring(url.IndexOf("&body=") + 6));
+                Assert.Contains("ユーザーコード：HANA0001\n", body);
+                Assert.Contains("アプリバージョン：" + PlayData.GetVersion() + "\n", body);
+            }
+        }
     }
 }

@@ -100,9 +100,7 @@ namespace Game.Tests
                 // ホーム：学習ホームの、さっきの単元のレッスン一覧に戻る
                 Assert.True(game.Tap("bt_top"));
                 Assert.True(game.Until(() => game.Scene == "StudyHome" && game.Shows("buttonLabel : \"Self introduction\"")));
-                System.IO.File.WriteAllText("/tmp/r_screen.txt", game.Screen);
-                lock (game.Log) { System.IO.File.WriteAllText("/tmp/r_log.txt", string.Join("\n", game.Log)); }
-                Assert.Contains("smallTitle : \"Unit 1\"", game.Screen);
+                Assert.True(game.Until(() => game.Shows("smallTitle : \"Unit 1\"")));
                 Assert.Contains("gaugeLabel : \"1/3\"", game.Screen);
             }
         }

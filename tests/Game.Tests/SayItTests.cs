@@ -19,6 +19,11 @@ namespace Game.Tests
             return game;
         }
 
+        static int Count(GameHost game, string line)
+        {
+            lock (game.Log) { return game.Log.FindAll(l => l.Contains(line)).Count; }
+        }
+
         [Fact]
         public void QuizJudgesEachAnswerAndEndsWithSayItEnd()
         {
@@ -30,8 +35,10 @@ namespace Game.Tests
                 Assert.True(game.Tap("m_pushButton"));
                 Assert.True(game.Until(() => game.Shows("りんご\\napple")));
 
-                // the mic mode button switches to listening by itself
+                // at the next question, the mic mode button switches to listening by itself
+                Assert.True(game.Until(() => Count(game, "pushにする") == 2));
                 Assert.True(game.Tap("m_micOffButton"));
+                Assert.True(game.Logged("マイクON"));
                 Julius.JuliusEngine.Say("cat");
                 Assert.True(game.Until(() => game.Logged("不正解")));
                 Assert.Equal(-1f, PlayData.Instance.Score);

@@ -92,6 +92,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SubStudyHomeLoadsTheVoiceDatabaseThenGoesHome()
+        {
+            using (var game = LogInToStudyHome())
+            {
+                // 学習終了の応答が運ぶユーザー情報（課金済み）で合成音声が使えるようになる
+                VoiceText.VoiccTextInitStartText = false;
+                VoiceText.VoiccTextInitStartTextStatus = false;
+                PlayData.Instance.ResponseDataToPlayData(new UserInfo { userId = PlayData.Instance.UserID, name = "Taro", isIAP = true });
+
+                SceneManager.LoadScene("SubStudyHome");
+                // 団体のプレイヤーのホームは学習ホーム
+                Assert.True(game.Until(() => game.Scene == "StudyHome" && game.Shows("buttonLabel : \"Unit 1\"")));
+                Assert.True(VoiceText.VoiccTextInitStartText);
+                Assert.True(VoiceText.VoiccTextInitStartTextStatus);
+            }
+        }
+
+        [Fact]
         public void RenamesAndLogsOut()
         {
             using (var game = LogInToStudyHome())
