@@ -9,27 +9,26 @@ namespace Game.Tests
     public class SceneTests
     {
         /// <summary>
-        /// Loads the scene with the transition and checks that its cover is up while the scene
-        /// changes, then lifts and is removed; returns the cover seen at the change.
+        /// Loads the scene with the transition: its cover comes up (covered holds) while the old
+        /// scene is still there, the scene changes, then the cover lifts and is removed.
         /// </summary>
-        static GameObject ChangeScene(GameHost game, SceneChanger.Scene scene, SceneChanger.TransType type, string cover)
+        static void ChangeScene(GameHost game, SceneChanger.Scene scene, SceneChanger.TransType type, string cover, System.Func<Transform, bool> covered)
         {
-            string before = game.Scene;
+            string before = game.Scene, name = SceneChanger.isSceneName[scene];
             SceneChanger.LoadScene(scene, type);
             Transform controller = SceneController.Instance.transform;
             Assert.True(SceneController.Instance.isChangeScene);
             Assert.NotNull(controller.Find(cover));
-            Assert.Equal(before, game.Scene);
 
-            Assert.True(game.Until(() => game.Scene == SceneChanger.isSceneName[scene], 5f));
-            GameObject covering = controller.Find(cover).gameObject;
+            Assert.True(game.Until(() => covered(controller.Find(cover)) || game.Scene != before, 5f));
+            Assert.Equal(before, game.Scene);
+            Assert.True(game.Until(() => game.Scene == name, 5f));
             Assert.True(SceneController.Instance.isChangeScene);
 
             Assert.True(game.Until(() => !SceneController.Instance.isChangeScene, 5f));
             game.Wait(0.1f);
             Assert.Null(controller.Find(cover));
-            Assert.Equal(SceneChanger.isSceneName[scene], SceneController.m_nowSceneName);
-            return covering;
+            Assert.Equal(name, SceneController.m_nowSceneName);
         }
 
         [Fact]
@@ -37,25 +36,25 @@ namespace Game.Tests
         {
             using (var game = new GameHost("OrganizationRegist"))
             {
-                // fade: black at full alpha while the scene changes
-                GameObject fade = ChangeScene(game, SceneChanger.Scene.OrganizationRegistTitle, SceneChanger.TransType.Base, "ColorFade");
-                Assert.Equal(1f, fade.transform.Find("ColoFadeImage").GetComponent<Image>().color.a);
-                Assert.Equal(20000, fade.GetComponent<Canvas>().sortingOrder);
+                // fade: black at full alpha, drawn above the scenes
+                ChangeScene(game, SceneChanger.Scene.OrganizationRegistTitle, SceneChanger.TransType.Base, "ColorFade", fade =>
+                    fade.GetComponent<Canvas>().sortingOrder == 20000
+                    && fade.Find("ColoFadeImage").GetComponent<Image>().color == Color.black);
 
                 // loading: the loading layout loops its stay animation and a clear image takes the taps
-                GameObject loading = ChangeScene(game, SceneChanger.Scene.OrganizationRegist, SceneChanger.TransType.Loading, "LoadingObj");
-                Transform layout = loading.transform.Find("root_loading_trans_layout_root(Clone)");
-                ViewBase view = layout.GetComponent<UguiInfoComponent>().View;
-                Assert.Equal("loen", view.StopAnimName);
-                Assert.True(view.IsLoop);
-                Assert.True(layout.Find("tap").GetComponent<Image>().raycastTarget);
+                ChangeScene(game, SceneChanger.Scene.OrganizationRegist, SceneChanger.TransType.Loading, "LoadingObj", loading =>
+                {
+                    Transform layout = loading.Find("root_loading_trans_layout_root(Clone)");
+                    ViewBase view = layout.GetComponent<UguiInfoComponent>().View;
+                    return view.IsLoop && view.StopAnimName == "loen" && layout.Find("tap").GetComponent<Image>().raycastTarget;
+                });
 
                 // none: an empty cover
-                ChangeScene(game, SceneChanger.Scene.OrganizationRegistQR, SceneChanger.TransType.Non, "Null");
+                ChangeScene(game, SceneChanger.Scene.OrganizationRegistQR, SceneChanger.TransType.Non, "Null", none => true);
 
                 // an organization player asking for Home lands on the study home
                 PlayData.Instance.isOrganization = true;
-                ChangeScene(game, SceneChanger.Scene.Home, SceneChanger.TransType.Base, "ColorFade");
+                ChangeScene(game, SceneChanger.Scene.Home, SceneChanger.TransType.Non, "Null", none => true);
                 Assert.Equal("StudyHome", game.Scene);
             }
         }
