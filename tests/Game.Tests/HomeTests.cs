@@ -211,6 +211,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ContentChoiceSetsSelectionAndGoesOn()
+        {
+            using (var game = StartHome())
+            {
+                // episodes from the server, in order, numbered orderNo + 100
+                Jump(game, HomeManager.PageType.Story, "ストーリー");
+                Assert.Contains("m_middleItemNo/txt : \"102\"", game.Screen);
+                Assert.Contains("m_titleJpText : \"新しい友だち\"", game.Screen);
+                Assert.True(game.Tap("m_cellButton[New friends]"));
+                Assert.True(game.Until(() => HomeManager.Instance().GetNowPage() == HomeManager.PageType.SmallItemSelect && !FadeManager.IsFade()));
+                Assert.Equal(2, PlayData.Instance.PlayGameInfo.middleItem.id);
+                game.Wait(1f);
+
+                Jump(game, HomeManager.PageType.Training, "トレーニング");
+                Assert.Equal(PlayData.TrainingType.Non, PlayData.Instance.SelectedTrainingType);
+                Assert.True(game.Tap("bt_utterance"));
+                Assert.True(game.Until(() => HomeManager.Instance().GetNowPage() == HomeManager.PageType.SpeachTraining && !FadeManager.IsFade()));
+                Assert.Equal(PlayData.TrainingType.SpeachTraining, PlayData.Instance.SelectedTrainingType);
+                game.Wait(1f);
+
+                // the speech-training page's list is not in src/: its row is made as that page would
+                GameObject row = ResourceAccessor.GetPrefab("bt_list_training_layout_root", GameObject.Find("uGuiCanvas/Main").transform);
+                row.GetComponent<TrainingListController>().Setup(PlayData.SpeachTrainingType.Shadowing);
+                game.Wait(0.5f);
+                Assert.Contains("txt_explanation (TextView) : \"ヘッドセットがあると、より正確にプレイできるよ！\"", game.Screen);
+                Assert.True(game.Tap("bt_list_training (AbsoluteLayout)"));
+                Assert.True(game.Until(() => HomeManager.Instance().GetNowPage() == HomeManager.PageType.SpeachTrainingGenre));
+                Assert.Equal(PlayData.SpeachTrainingType.Shadowing, PlayData.Instance.SelectedSpeachTrainingType);
+            }
+        }
+
+        [Fact]
         public void MenuHelpAndContactMail()
         {
             using (var game = StartHome())

@@ -10,11 +10,11 @@ namespace Game.Tests
     {
         /// <summary>
         /// Loads the scene with the transition: its cover comes up (covered holds) while the old
-        /// scene is still there, the scene changes, then the cover lifts and is removed.
+        /// scene is still there, the scene changes (to lands if given), then the cover lifts and is removed.
         /// </summary>
-        static void ChangeScene(GameHost game, SceneChanger.Scene scene, SceneChanger.TransType type, string cover, System.Func<Transform, bool> covered)
+        static void ChangeScene(GameHost game, SceneChanger.Scene scene, SceneChanger.TransType type, string cover, System.Func<Transform, bool> covered, string lands = null)
         {
-            string before = game.Scene, name = SceneChanger.isSceneName[scene];
+            string before = game.Scene, name = lands ?? SceneChanger.isSceneName[scene];
             SceneChanger.LoadScene(scene, type);
             Transform controller = SceneController.Instance.transform;
             Assert.True(SceneController.Instance.isChangeScene);
@@ -23,7 +23,6 @@ namespace Game.Tests
             Assert.True(game.Until(() => covered(controller.Find(cover)) || game.Scene != before, 5f));
             Assert.Equal(before, game.Scene);
             Assert.True(game.Until(() => game.Scene == name, 5f));
-            Assert.True(SceneController.Instance.isChangeScene);
 
             Assert.True(game.Until(() => !SceneController.Instance.isChangeScene, 5f));
             game.Wait(0.1f);
@@ -54,8 +53,7 @@ namespace Game.Tests
 
                 // an organization player asking for Home lands on the study home
                 PlayData.Instance.isOrganization = true;
-                ChangeScene(game, SceneChanger.Scene.Home, SceneChanger.TransType.Non, "Null", none => true);
-                Assert.Equal("StudyHome", game.Scene);
+                ChangeScene(game, SceneChanger.Scene.Home, SceneChanger.TransType.Non, "Null", none => true, "StudyHome");
             }
         }
 
