@@ -104,14 +104,10 @@ namespace Project.Common
         }
 
         /// <summary>
-        /// 全部手放す（シーン切替時）
+        /// 全部手放す（シーン切替時）。生成したオブジェクトは切替までそのまま表示し、シーンと一緒に消える
         /// </summary>
         public static void AllClear()
         {
-            foreach (string key in new List<string>(s_instances.Keys))
-            {
-                DestroyInstances(key);
-            }
             s_instances.Clear();
             s_prefabs.Clear();
         }

@@ -243,6 +243,85 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WordBookRowsOpenCloseVoiceFavouriteAndLetterPicker()
+        {
+            using (var game = StartHome())
+            {
+                Jump(game, HomeManager.PageType.Vocabulary, "単語帳");
+                Transform main = GameObject.Find("uGuiCanvas/Main").transform;
+
+                // the book's list is not in src/: its rows are made and filled as that list would
+                GameObject heading = ResourceAccessor.GetPrefab("oth_vocabulary_node_layout_root", main);
+                heading.GetComponent<VocabularyNodeManager>().UpdateItemData(new VocabularyNodeNodeData { isStatus = VocabularyNodeNodeData.Status.lavel, isJp = "A" });
+                GameObject row = ResourceAccessor.GetPrefab("oth_vocabulary_node_layout_root", main);
+                var apple = new VocabularyNodeNodeData { isStatus = VocabularyNodeNodeData.Status.NormalOff, isID = 7, isEn = "apple", isJp = "りんご", isEnSound = "ˈæpl" };
+                row.name = "apple";
+                row.GetComponent<VocabularyNodeManager>().UpdateItemData(apple);
+                game.Wait(0.5f);
+                Assert.Contains("BookLabel/BackGround/TextAlphabet : \"A\"", game.Screen);
+                Assert.Contains("apple/VocabularyNode/Fitter/NodeArea/txt_Vocabulary : \"apple\"", game.Screen);
+                Assert.DoesNotContain("txt_JP : \"りんご\"", game.Screen);
+                // the voice is for paid players: not shown to player01
+                Assert.False(row.transform.Find("VocabularyNode/Fitter/btn_VoiceText").gameObject.activeSelf);
+                Assert.False(row.transform.Find("VocabularyNode/Fitter/btn_Favorite").gameObject.activeSelf);
+
+                Assert.True(game.Tap("apple/VocabularyNode/Fitter/btn_Detail"));
+                Assert.Equal(VocabularyNodeNodeData.Status.NormalOn, apple.isStatus);
+                Assert.Contains("apple/VocabularyNode/Fitter/NodeArea/NodeDetail/txt_JP : \"りんご\"", game.Screen);
+                Assert.Contains("apple/VocabularyNode/Fitter/NodeArea/NodeDetail/txt_EN : \"ˈæpl\"", game.Screen);
+                Assert.True(game.Tap("apple/VocabularyNode/Fitter/btn_Detail"));
+                Assert.Equal(VocabularyNodeNodeData.Status.NormalOff, apple.isStatus);
+                Assert.DoesNotContain("txt_JP : \"りんご\"", game.Screen);
+
+                // a paid player (the test's own setting) hears the word from the book's AudioSource
+                PlayData.Instance.isVoiceText = true;
+                row.GetComponent<VocabularyNodeManager>().UpdateItemData(apple);
+                Assert.True(game.Tap("apple/VocabularyNode/Fitter/btn_VoiceText"));
+                AudioSource voice = Find<VocabularyBookController>().GetComponent<AudioSource>();
+                Assert.NotNull(voice.clip);
+                Assert.True(voice.isPlaying);
+                game.Wait(1f);
+
+                // the sentence book: a Say It sentence has the favourite button; a tap sends one add at a time
+                Jump(game, HomeManager.PageType.Sentence, "センテンス帳");
+                GameObject sentence = ResourceAccessor.GetPrefab("oth_sentence_node_layout_root", GameObject.Find("uGuiCanvas/Main").transform);
+                sentence.GetComponent<SentenceNodeManager>().UpdateItemData(new SentenceNodeNodeData { isStatus = SentenceNodeNodeData.Status.SayItOff, isID = 3, isEn = "How are you?", isJp = "元気？" });
+                game.Wait(0.5f);
+                Assert.Contains("SentenceNode/Fitter/NodeArea/txt_EN : \"How are you?\"", game.Screen);
+                Assert.False(sentence.transform.Find("SentenceNode/Fitter/btn_Favorite/img_btn01").gameObject.activeSelf);
+                SayItBookController book = Find<SayItBookController>();
+                Assert.True(PlayerLoop.Tap("SentenceNode/Fitter/btn_Favorite"));
+                Assert.True(book.IsCoroutineGuard);
+                game.Wait(0.2f);
+                Assert.False(book.IsCoroutineGuard);
+
+                // the A-Z picker (its opener is not in src/): tapping a letter scrolls to it and enables OK
+                GameObject popup = ResourceAccessor.GetPrefab("root_popup_word_layout_root", GameObject.Find("uGuiCanvas").transform);
+                WordPopupController picker = popup.GetComponent<WordPopupController>();
+                ScrollRectEx scroll = popup.transform.Find("scroll_s (AbsoluteLayout)/tbl_displaytype (AbsoluteLayout)/scroll_area (ScrollView)").GetComponent<ScrollRectEx>();
+                var letters = new Dictionary<int, GameObject>();
+                for (int i = 0; i < 26; i++)
+                {
+                    GameObject cell = ResourceAccessor.GetPrefab("bt_word_cell_layout_root", scroll.content);
+                    cell.name = "letter_" + (char)('A' + i);
+                    cell.GetComponent<RectTransform>().anchoredPosition = new Vector2(i * 100f, 0f);
+                    cell.GetComponent<WordCellController>().SetupInfo(i);
+                    letters.Add(i, cell);
+                }
+                picker.SetWordInfo(letters);
+                picker.SetupInfo(VocabularyData.AlphabetData.A);
+                game.Wait(2f);
+                Assert.Equal(170f, scroll.content.anchoredPosition.x, 0);
+
+                Assert.True(game.Tap("letter_D/m_mojiButton"));
+                game.Wait(2f);
+                Assert.Equal(3, picker.GetCurrentAlphabet());
+                Assert.Equal(-130f, scroll.content.anchoredPosition.x, 0);
+                Assert.True(popup.GetComponent<Project.PopupS_Controller>().m_buttonOK.GetComponent<LayoutUGUIButton>().IsValidTouch);
+            }
+        }
+
+        [Fact]
         public void MenuHelpAndContactMail()
         {
             using (var game = StartHome())

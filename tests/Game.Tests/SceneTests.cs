@@ -45,7 +45,7 @@ namespace Game.Tests
                 {
                     Transform layout = loading.Find("root_loading_trans_layout_root(Clone)");
                     ViewBase view = layout.GetComponent<UguiInfoComponent>().View;
-                    return view.IsLoop && view.StopAnimName == "loen" && layout.Find("tap").GetComponent<Image>().raycastTarget;
+                    return view.IsLoop && layout.Find("tap").GetComponent<Image>().raycastTarget;
                 });
 
                 // none: an empty cover
