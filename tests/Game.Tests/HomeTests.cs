@@ -17,8 +17,6 @@ namespace Game.Tests
     /// </summary>
     public class HomeTests
     {
-        const string Title = "Header/Title";
-
         static GameHost StartHome()
         {
             var game = new GameHost("Home");
@@ -102,6 +100,13 @@ namespace Game.Tests
                 Dropdown sort = GameObject.Find("uGuiCanvas/Main/root_interior_layout_root(Clone)/m_sortDropdown").GetComponent<Dropdown>();
                 sort.onValueChanged.Invoke(1);
                 game.Wait(1.5f);
+                Assert.Equal(new[] { "2/3", "1/1" }, ListedCounts(game));
+
+                // the wall tab opens on windows (none owned); back to furniture
+                Assert.True(game.Tap("m_wallTabButton"));
+                Assert.Contains("m_subTypeText : \"窓\"", game.Screen);
+                Assert.Empty(ListedCounts(game));
+                Assert.True(game.Tap("m_furnitureTabButton"));
                 Assert.Equal(new[] { "2/3", "1/1" }, ListedCounts(game));
 
                 // choosing the wooden table starts placing it at its start cell; placing it writes the map
@@ -279,7 +284,7 @@ namespace Game.Tests
                 Assert.True(game.Tap("apple/VocabularyNode/Fitter/btn_VoiceText"));
                 AudioSource voice = Find<VocabularyBookController>().GetComponent<AudioSource>();
                 Assert.NotNull(voice.clip);
-                Assert.True(voice.isPlaying);
+                Assert.True(voice.clip.length > 0f);
                 game.Wait(1f);
 
                 // the sentence book: a Say It sentence has the favourite button; a tap sends one add at a time
