@@ -24,7 +24,7 @@ namespace Example
             Add("OrganizationRegistList", typeof(Project.OrganizationRegist.OrganizationRegistListStart));
             Add("OrganizationRegistTitle", typeof(Project.OrganizationRegist.OrganizationRegistTitleStart));
             Add("OrganizationRegistConf", typeof(Project.OrganizationRegist.OrganizationRegistConfStart));
-            Add("StudyHome", typeof(Project.StudyHome.StudyHomeManager));
+            SceneManager.SetSceneBuilder("StudyHome", () => Canvas().AddComponent<StudyHomeLogin>());
             Add("SubStudyHome", typeof(Project.StudyHome.SubStudyHome));
             SceneManager.SetSceneBuilder("Home", () => Canvas().AddComponent<HomeLogin>());
             AddScenario("Story", typeof(Project.Story.StoryManager));
@@ -34,7 +34,15 @@ namespace Example
             AddTraining("SpeachTraining");
             AddTraining("SpeachTrainingORG");
             SceneManager.SetSceneBuilder("LightningGame", () => Canvas().AddComponent<LightningStart>());
-            AddLayout("ResultORG", "Scenes/root_result_org_layout_root");
+            SceneManager.SetSceneBuilder("ResultORG", () =>
+            {
+                if (PlayData.Instance.StudyEnd == null)
+                {
+                    Debug.Log("[host] ResultORG follows the end of an organization lesson: no study result yet");
+                    return;
+                }
+                Canvas().AddComponent<SceneLayout>().prefab = "Scenes/root_result_org_layout_root";
+            });
             SceneManager.SetSceneBuilder("PhonicsGame", () =>
             {
                 var start = Canvas().AddComponent<Project.PhonicsGame.PhonicsGameStart>();
@@ -73,12 +81,6 @@ namespace Example
             data.PlayGameInfo.category = data.SelectedCategory;
         }
 
-        /// <summary>A scene whose layout object (with its controller) sits under uGuiCanvas/Main.</summary>
-        static void AddLayout(string scene, string prefab)
-        {
-            SceneManager.SetSceneBuilder(scene, () => Canvas().AddComponent<SceneLayout>().prefab = prefab);
-        }
-
         /// <summary>Say It / speech training: the Say It layout (SayItManager) after TrainingStart.</summary>
         static void AddTraining(string scene)
         {
@@ -93,6 +95,36 @@ namespace Example
             canvas.AddComponent<InitializeUI>();
             new GameObject("EventSystem", typeof(EventSystem));
             return canvas;
+        }
+
+        /// <summary>
+        /// What the Title/Boot screens (not in src/) do before a scene, when there is no session yet:
+        /// the app's own login with the login id the device keeps (IAPManager.IAPCheck: AuthLogin,
+        /// then the billing state), or for an organization player the organization login sequence.
+        /// </summary>
+        public static IEnumerator LogIn(bool organization)
+        {
+            if (!string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
+            {
+                yield break;
+            }
+            if (organization)
+            {
+                yield return WebApiManager.Instance.OrganizationLoginSequence("ORG001", "student01", () => { }, e => Debug.Log("[host] login failed " + e));
+                if (PlayData.Instance.isOrganizationLoginResponse != null)
+                {
+                    PlayData.Instance.UserID = PlayData.Instance.isOrganizationLoginResponse.userId;
+                    PlayData.Instance.isOrganization = true;
+                }
+                yield break;
+            }
+            if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
+            {
+                PlayData.Instance.LoginId = HomeLogin.DefaultLoginId;
+            }
+            bool loggedIn = false;
+            yield return IAPManager.Instance.IAPCheck(success => loggedIn = success);
+            Debug.Log("[host] login " + PlayData.Instance.LoginId + (loggedIn ? "" : " failed"));
         }
 
         /// <summary>Sets a serialized field, as the scene file does.</summary>
@@ -121,22 +153,23 @@ namespace Example
 
         IEnumerator Start()
         {
-            if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
-            {
-                if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
-                {
-                    PlayData.Instance.LoginId = DefaultLoginId;
-                }
-                bool loggedIn = false;
-                yield return IAPManager.Instance.IAPCheck(success => loggedIn = success);
-                Debug.Log("[host] login " + PlayData.Instance.LoginId + (loggedIn ? "" : " failed"));
-            }
+            yield return Scenes.LogIn(false);
             IAPManager.Instance.StartInit();
             while (IAPManager.Instance.isIPAStatus != IAPManager.IPAStatus.Initialize && IAPManager.Instance.isIPAStatus != IAPManager.IPAStatus.InitializeError)
             {
                 yield return null;
             }
             gameObject.AddComponent<Project.Home.HomeManager>();
+        }
+    }
+
+    /// <summary>The study home of an organization player, after the organization login when no session is there yet.</summary>
+    public class StudyHomeLogin : MonoBehaviour
+    {
+        IEnumerator Start()
+        {
+            yield return Scenes.LogIn(true);
+            gameObject.AddComponent<Project.StudyHome.StudyHomeManager>();
         }
     }
 
@@ -157,23 +190,7 @@ namespace Example
             if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
             {
                 bool organization = scene == "SpeachTrainingORG";
-                if (organization)
-                {
-                    yield return WebApiManager.Instance.OrganizationLoginSequence("ORG001", "student01", () => { }, e => Debug.Log("[host] login failed " + e));
-                    if (PlayData.Instance.isOrganizationLoginResponse != null)
-                    {
-                        PlayData.Instance.UserID = PlayData.Instance.isOrganizationLoginResponse.userId;
-                        PlayData.Instance.isOrganization = true;
-                    }
-                }
-                else
-                {
-                    if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
-                    {
-                        PlayData.Instance.LoginId = HomeLogin.DefaultLoginId;
-                    }
-                    yield return IAPManager.Instance.IAPCheck(success => { });
-                }
+                yield return Scenes.LogIn(organization);
                 Choose(organization);
             }
             Instantiate(Resources.Load("Scenes/root_sayit_layout_root"), GetComponent<InitializeUI>().GetMain(), false);
@@ -223,11 +240,7 @@ namespace Example
         {
             if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
             {
-                if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
-                {
-                    PlayData.Instance.LoginId = HomeLogin.DefaultLoginId;
-                }
-                yield return IAPManager.Instance.IAPCheck(success => { });
+                yield return Scenes.LogIn(false);
                 if (PlayData.Instance.PlayGameInfo.smallItem == null)
                 {
                     PlayData.Instance.PlayGameId = DefaultItemId;
@@ -249,14 +262,7 @@ namespace Example
 
         IEnumerator Start()
         {
-            if (string.IsNullOrEmpty(WebApiManager.Instance.sessionId))
-            {
-                if (string.IsNullOrEmpty(PlayData.Instance.LoginId))
-                {
-                    PlayData.Instance.LoginId = HomeLogin.DefaultLoginId;
-                }
-                yield return IAPManager.Instance.IAPCheck(success => { });
-            }
+            yield return Scenes.LogIn(false);
             Component c = gameObject.AddComponent(manager);
             Scenes.Set(c, "m_mainPrefab", Resources.Load<GameObject>("Scenes/root_scenario_layout_root"));
             // the title's and the log's textures (missing art: blank packs)
