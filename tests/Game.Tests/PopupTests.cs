@@ -37,6 +37,8 @@ namespace Game.Tests
                 int ok = 0, cancel = 0;
                 PopupManager.GetOkCancelPopupSmall(LanguageTextManager.Instance.GetString(MultilingualString.StringType.error_systemerror), () => ok++, () => cancel++);
                 Assert.Contains(SmallPopup + "/txt_message : \"ネットワークに\\n接続されていません\"", game.Screen);
+                game.Wait(0.1f);
+                Assert.Equal("FOT-UDKakugo_SmallPr6-R", GameObject.Find(SmallPopup + "/txt_message").GetComponent<UnityEngine.UI.Text>().font.name);
                 Assert.True(game.Tap("bt_cancel"));
                 Assert.True(game.Tap("bt_ok"));
                 Assert.Equal(1, ok);
