@@ -413,7 +413,8 @@ namespace GameServer
                 questions++;
                 correct += Int((JsonObject)q, "result") > 0 ? 1 : 0;
             }
-            foreach (JsonNode g in Arr(req, "gameInfo"))
+            // A mini game sends each question both as question info and as game info.
+            foreach (JsonNode g in questions > 0 ? new JsonArray() : Arr(req, "gameInfo"))
             {
                 questions++;
                 correct += Int((JsonObject)g, "Count") > 0 ? 1 : 0;
