@@ -18,18 +18,7 @@ namespace Game.Tests
         internal static GameHost LogInToStudyHome(string dataDirectory = null)
         {
             var game = new GameHost("OrganizationRegist", dataDirectory);
-            Example.Host.ShowQrCode("omtnc/ORG001/AFF01/student01");
-            Assert.True(game.Until(() => game.Scene == "OrganizationRegistConf" && game.Shows("1年A組")));
-            game.Wait(1f);
-            Assert.True(game.Tap("bt_regist"));
-            Assert.True(game.Until(() => game.Shows("登録に成功しました。")));
-            game.Tap("bt_ok");
-            Assert.True(game.Until(() => game.Scene == "OrganizationRegistList" && game.Shows("1年B組")));
-            game.Wait(1f);
-            Assert.True(game.Tap("m_button"));
-            Assert.True(game.Until(() => game.Shows("GROUP MODE")));
-            game.Tap("bt_ok");
-            Assert.True(game.Until(() => game.Scene == "Download"));
+            OrganizationRegistTests.LogInByQr(game);
 
             SceneManager.LoadScene("StudyHome");
             Assert.True(game.Until(() => game.Logged("FadeManager.FadeIn()")));

@@ -66,16 +66,23 @@ namespace ToolSystem.Gfx
             }
             if (!isKeepColor)
             {
-                // 無効のあいだは画像を暗くする（テキストの色はそのまま）
-                Color color = isValid ? Color.white : INVALID_COLOR;
-                foreach (Image image in GetComponentsInChildren<Image>(true))
-                {
-                    image.color = color;
-                }
-                foreach (RawImage image in GetComponentsInChildren<RawImage>(true))
-                {
-                    image.color = color;
-                }
+                SetValidColor(gameObject, isValid);
+            }
+        }
+
+        /// <summary>
+        /// 無効のあいだは画像を暗くする（テキストの色はそのまま）
+        /// </summary>
+        internal static void SetValidColor(GameObject obj, bool isValid)
+        {
+            Color color = isValid ? Color.white : INVALID_COLOR;
+            foreach (Image image in obj.GetComponentsInChildren<Image>(true))
+            {
+                image.color = color;
+            }
+            foreach (RawImage image in obj.GetComponentsInChildren<RawImage>(true))
+            {
+                image.color = color;
             }
         }
 

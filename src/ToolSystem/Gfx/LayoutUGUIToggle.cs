@@ -14,7 +14,6 @@ namespace ToolSystem.Gfx
         /// <summary>
         /// 無効時のカラー
         /// </summary>
-        private static readonly Color INVALID_COLOR = new Color(0.5f, 0.5f, 0.5f, 1f);
 
         /// <summary>
         /// クリックイベント
@@ -59,16 +58,7 @@ namespace ToolSystem.Gfx
             Toggle.interactable = isValid;
             if (!isKeepColor)
             {
-                // 無効のあいだは画像を暗くする（テキストの色はそのまま）
-                Color color = isValid ? Color.white : INVALID_COLOR;
-                foreach (Image image in GetComponentsInChildren<Image>(true))
-                {
-                    image.color = color;
-                }
-                foreach (RawImage image in GetComponentsInChildren<RawImage>(true))
-                {
-                    image.color = color;
-                }
+                LayoutUGUIButton.SetValidColor(gameObject, isValid);
             }
         }
 
